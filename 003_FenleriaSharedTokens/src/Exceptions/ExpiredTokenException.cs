@@ -10,16 +10,16 @@ namespace Fenleria.Shared.Tokens.Exceptions
     {
         private const string Suffix = "is expired";
 
-        public ExpiredTokenException(TokenName tokenName)
+        public ExpiredTokenException(Tokens.TokenName tokenName)
             : base(tokenName, Suffix) { }
 
-        public ExpiredTokenException(TokenName tokenName, Exception innerException)
+        public ExpiredTokenException(Tokens.TokenName tokenName, Exception innerException)
             : base(tokenName, Suffix, innerException) { }
 
         /// <summary>
         /// A custom message is prefixed and joined to the standard text by ". ".
         /// </summary>
-        public ExpiredTokenException(string message, TokenName tokenName, Exception innerException = null)
+        public ExpiredTokenException(string message, Tokens.TokenName tokenName, Exception innerException = null)
             : base(message, tokenName, Suffix, innerException) { }
     }
 }

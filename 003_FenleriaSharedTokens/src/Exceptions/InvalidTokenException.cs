@@ -10,16 +10,16 @@ namespace Fenleria.Shared.Tokens.Exceptions
     {
         private const string Suffix = "is invalid";
 
-        public InvalidTokenException(TokenName tokenName)
+        public InvalidTokenException(Tokens.TokenName tokenName)
             : base(tokenName, Suffix) { }
 
-        public InvalidTokenException(TokenName tokenName, Exception innerException)
+        public InvalidTokenException(Tokens.TokenName tokenName, Exception innerException)
             : base(tokenName, Suffix, innerException) { }
 
         /// <summary>
         /// A custom message is prefixed and joined to the standard text by ". ".
         /// </summary>
-        public InvalidTokenException(string message, TokenName tokenName, Exception innerException = null)
+        public InvalidTokenException(string message, Tokens.TokenName tokenName, Exception innerException = null)
             : base(message, tokenName, Suffix, innerException) { }
     }
 }

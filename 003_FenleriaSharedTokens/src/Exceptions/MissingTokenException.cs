@@ -19,31 +19,31 @@ namespace Fenleria.Shared.Tokens.Exceptions
         public bool IsMicrosoftMonitoring { get; set; }
         public IDictionary<string, string> Headers { get; set; }
 
-        public MissingTokenException(TokenName tokenName)
+        public MissingTokenException(Tokens.TokenName tokenName)
             : base(tokenName, Suffix) { }
 
-        public MissingTokenException(TokenName tokenName, Exception innerException)
+        public MissingTokenException(Tokens.TokenName tokenName, Exception innerException)
             : base(tokenName, Suffix, innerException) { }
 
         /// <summary>
         /// The monitoring flag replaces the standard message with the monitoring text. The headers
         /// are kept exactly as supplied, and may be null.
         /// </summary>
-        public MissingTokenException(TokenName tokenName, bool isMicrosoftMonitoring, IDictionary<string, string> headers)
+        public MissingTokenException(Tokens.TokenName tokenName, bool isMicrosoftMonitoring, IDictionary<string, string> headers)
             : base(isMicrosoftMonitoring ? MissingTokenMonitoringMessage : MissingTokenDefaultMessage(tokenName))
         {
             IsMicrosoftMonitoring = isMicrosoftMonitoring;
             Headers = headers;
         }
 
-        public MissingTokenException(string message, TokenName tokenName, Exception innerException = null)
+        public MissingTokenException(string message, Tokens.TokenName tokenName, Exception innerException = null)
             : base(message, tokenName, Suffix, innerException) { }
 
         /// <summary>
         /// Exposed so callers can build the same standard text without throwing. Example:
         /// TokenName.Entra gives "The \"Entra\" token was not found."
         /// </summary>
-        public static string MissingTokenDefaultMessage(TokenName tokenName)
+        public static string MissingTokenDefaultMessage(Tokens.TokenName tokenName)
         {
             return $"The \"{tokenName}\" token {Suffix}.";
         }

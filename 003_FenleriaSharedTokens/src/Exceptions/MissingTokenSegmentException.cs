@@ -9,16 +9,16 @@ namespace Fenleria.Shared.Tokens.Exceptions
     /// </summary>
     public class MissingTokenSegmentException : Exception
     {
-        public MissingTokenSegmentException(TokenName tokenName, int segmentNumber)
+        public MissingTokenSegmentException(Tokens.TokenName tokenName, int segmentNumber)
             : base($"The \"{tokenName}\" token contains invalid number of segment/segments: {segmentNumber}.") { }
 
-        public MissingTokenSegmentException(TokenName tokenName, int segmentNumber, Exception innerException)
+        public MissingTokenSegmentException(Tokens.TokenName tokenName, int segmentNumber, Exception innerException)
             : base($"The \"{tokenName}\" token contains invalid number of segment/segments: {segmentNumber}.", innerException) { }
 
         /// <summary>
         /// The custom message comes first and is joined to the standard text by ". ".
         /// </summary>
-        public MissingTokenSegmentException(string message, TokenName tokenName, int segmentNumber, Exception innerException = null)
+        public MissingTokenSegmentException(string message, Tokens.TokenName tokenName, int segmentNumber, Exception innerException = null)
             : base($"{message}. The \"{tokenName}\" token contains invalid number of segment/segments: {segmentNumber}.", innerException) { }
     }
 }

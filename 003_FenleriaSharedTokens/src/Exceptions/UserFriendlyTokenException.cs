@@ -11,17 +11,17 @@ namespace Fenleria.Shared.Tokens.Exceptions
     {
         protected UserFriendlyTokenException(string message) : base(message) { }
 
-        protected UserFriendlyTokenException(TokenName tokenName, string messageSuffix)
+        protected UserFriendlyTokenException(Tokens.TokenName tokenName, string messageSuffix)
             : base($"The \"{tokenName}\" token {messageSuffix}.") { }
 
-        protected UserFriendlyTokenException(TokenName tokenName, string messageSuffix, Exception innerException)
+        protected UserFriendlyTokenException(Tokens.TokenName tokenName, string messageSuffix, Exception innerException)
             : base($"The \"{tokenName}\" token {messageSuffix}.", innerException) { }
 
         /// <summary>
         /// Example: "Bad header", TokenName.License and "is invalid" give "Bad header. The
         /// \"License\" token is invalid."
         /// </summary>
-        protected UserFriendlyTokenException(string message, TokenName tokenName, string messageSuffix, Exception innerException = null)
+        protected UserFriendlyTokenException(string message, Tokens.TokenName tokenName, string messageSuffix, Exception innerException = null)
             : base($"{message}. The \"{tokenName}\" token {messageSuffix}.", innerException) { }
     }
 }

@@ -66,7 +66,7 @@ namespace Fenleria.Shared.Tokens.Tokens
         /// <param name="validationDetails">The validation details.</param>
         /// <param name="httpClient">The HTTP client.</param>
         /// <returns>Task.</returns>
-        public async Task<TokenValidationResult> Validate(JwtTokenValidationDetails validationDetails, HttpClient httpClient)
+        public async Task<TokenValidationResult> ValidateAsync(JwtTokenValidationDetails validationDetails, HttpClient httpClient)
         {
             TokenValidationParameters tokenValidationParameters = await validationDetails.GenerateValidationParameters();
             return await PerformTokenValidationAsync(tokenValidationParameters);
