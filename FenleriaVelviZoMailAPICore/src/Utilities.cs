@@ -12,7 +12,7 @@ namespace Fenleria.VelviZoMail.API.Core
         /// </summary>
         public static string GetXmlNodeAttributeValue(XmlNode node, string attributeName, string defaultValue)
         {
-            XmlAttribute attribute = node.Attributes == null ? null : node.Attributes[attributeName];
+            XmlAttribute attribute = node.Attributes[attributeName];
             if (attribute == null)
             {
                 return defaultValue;
