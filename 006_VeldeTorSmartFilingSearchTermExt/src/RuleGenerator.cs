@@ -56,9 +56,23 @@ namespace VeldeTor.SmartFilingSearchTermExtractionRuleGenerator
                 // Results are cleared first because matches are added with AppendText.
                 testResult.Text = string.Empty;
 
-                MatchCollection matches = Regex.Matches(
-                    ExampleText.Text,
-                    extractionRule.Text);
+                MatchCollection matches;
+                try
+                {
+                    matches = Regex.Matches(
+                        ExampleText.Text,
+                        extractionRule.Text);
+                }
+                catch (ArgumentException ex)
+                {
+                    MessageBox.Show(
+                        ex.Message,
+                        "Test - Invalid Extraction Rule",
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Warning);
+
+                    return;
+                }
 
                 if (matches != null && matches.Count > 0)
                 {

@@ -37,6 +37,10 @@ namespace Security.VelviZoMail.Tests
                 rule.Text = "";
                 Assert.Equal(new[] { "Test" }, AnswerDialogs(() => Click(window, "btn_TestRule")));
                 Assert.Equal(" - No matches were found in the example text -", result.Text);
+
+                rule.Text = @"INV-(\d+";
+                Assert.Equal(new[] { "Test - Invalid Extraction Rule" }, AnswerDialogs(() => Click(window, "btn_TestRule")));
+                Assert.Equal("", result.Text);
             }
         }
 
