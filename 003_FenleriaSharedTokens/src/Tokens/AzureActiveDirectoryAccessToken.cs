@@ -116,9 +116,8 @@ namespace Fenleria.Shared.Tokens.Tokens
             }
 
             // The issuer from the metadata is used only when issuer validation is on and the
-            // caller gave no issuer at all. A null ValidIssuers list makes the comparison false,
-            // so this step is skipped in that case.
-            if (tokenValidationParameters.ValidateIssuer && string.IsNullOrEmpty(tokenValidationParameters.ValidIssuer) && tokenValidationParameters.ValidIssuers?.Any(vi => !string.IsNullOrEmpty(vi)) == false)
+            // caller gave no issuer at all, including when the ValidIssuers list is null.
+            if (tokenValidationParameters.ValidateIssuer && string.IsNullOrEmpty(tokenValidationParameters.ValidIssuer) && tokenValidationParameters.ValidIssuers?.Any(vi => !string.IsNullOrEmpty(vi)) != true)
             {
                 tokenValidationParameters.ValidIssuer = azureConfigDetails.Issuer;
             }

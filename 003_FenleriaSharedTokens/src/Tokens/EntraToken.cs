@@ -80,7 +80,7 @@ public class EntraToken : UserIdToken
         // Falling back to the configured issuer if no valid issuer is provided
         if (tokenValidationParameters.ValidateIssuer && string.IsNullOrEmpty(tokenValidationParameters.ValidIssuer))
         {
-            if(tokenValidationParameters.ValidIssuers?.Any(vi => !string.IsNullOrEmpty(vi)) == false)
+            if(tokenValidationParameters.ValidIssuers?.Any(vi => !string.IsNullOrEmpty(vi)) != true)
                 tokenValidationParameters.ValidIssuer = openIdConnectConfiguration.Issuer;
         }
         //------------------------------------------------
