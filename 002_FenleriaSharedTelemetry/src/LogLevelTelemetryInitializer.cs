@@ -12,7 +12,7 @@ namespace Fenleria.Shared.Telemetry
         {
             TraceTelemetry trace = telemetry as TraceTelemetry;
 
-            if (trace != null)
+            if (trace != null && trace.Properties.ContainsKey("LogLevel"))
             {
                 // Only entries labelled Information are relabelled; any other LogLevel is left as
                 // recorded.
@@ -32,7 +32,7 @@ namespace Fenleria.Shared.Telemetry
 
             ExceptionTelemetry exception = telemetry as ExceptionTelemetry;
 
-            if (exception != null)
+            if (exception != null && exception.Properties.ContainsKey("LogLevel"))
             {
                 // Exceptions follow the same rule as traces.
                 if (string.Equals(exception.Properties["LogLevel"], LogLevel.Information.ToString(), StringComparison.InvariantCultureIgnoreCase))
