@@ -335,7 +335,7 @@ namespace Fenleria.VelviZoMail.API.Enterprise
         {
             //create a new empty Schema document
             XmlDocument newCorpProsofileSchemaXml = new XmlDocument();
-            newCorpProsofileSchemaXml.CreateXmlDeclaration("1.0", "UTF-8", null);
+            newCorpProsofileSchemaXml.AppendChild(newCorpProsofileSchemaXml.CreateXmlDeclaration("1.0", "UTF-8", null));
 
             XmlNode corpProfilesXml = newCorpProsofileSchemaXml.CreateElement("corpLocations");
             newCorpProsofileSchemaXml.AppendChild(corpProfilesXml);
