@@ -146,8 +146,10 @@ namespace Fenleria.VelviZoMail.SocialMediaBanner
         private void linkHowToHideBanner_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
 
-            API.ClientIntegration.WhyUpgrade f = new API.ClientIntegration.WhyUpgrade();
-            f.ShowDialog();
+            using (API.ClientIntegration.WhyUpgrade f = new API.ClientIntegration.WhyUpgrade())
+            {
+                f.ShowDialog();
+            }
         }
         
         /// <summary>
