@@ -266,20 +266,16 @@ namespace Fenleria.VelviZoMail.API.Enterprise
                     switch(nodeType)
                     {
                         case "site":
-                            OPMCorpLocationProfileItemSite site = new OPMCorpLocationProfileItemSite(node);
-                            currentNodeItemsCollection.Add(site);
+                            currentNodeItemsCollection.Add(new OPMCorpLocationProfileItemSite(node));
                             break;
                         case "list":
-                            OPMCorpLocationProfileItemList list = new OPMCorpLocationProfileItemList(node);
-                            currentNodeItemsCollection.Add(list);
+                            currentNodeItemsCollection.Add(new OPMCorpLocationProfileItemList(node));
                             break;
                         case "folder":
-                            OPMCorpLocationProfileItemFolder folder = new OPMCorpLocationProfileItemFolder(node);
-                            currentNodeItemsCollection.Add(folder);
+                            currentNodeItemsCollection.Add(new OPMCorpLocationProfileItemFolder(node));
                             break;
                         case "documentset":
-                            OPMCorpLocationProfileItemDocumentSet docSet = new OPMCorpLocationProfileItemDocumentSet(node);
-                            currentNodeItemsCollection.Add(docSet);
+                            currentNodeItemsCollection.Add(new OPMCorpLocationProfileItemDocumentSet(node));
                             break;
                     }
                 }
@@ -302,8 +298,7 @@ namespace Fenleria.VelviZoMail.API.Enterprise
 
             if (profileItemXml.LocalName == "categoryFolder")
             {
-                OPMCorpLocationProfileItemCategory catNode = new OPMCorpLocationProfileItemCategory(profileItemXml);
-                newItem = catNode;
+                newItem = new OPMCorpLocationProfileItemCategory(profileItemXml);
             }
             else if (profileItemXml.LocalName == "corpLocation")
             {
@@ -311,20 +306,16 @@ namespace Fenleria.VelviZoMail.API.Enterprise
                 switch (nodeType)
                 {
                     case "site":
-                        OPMCorpLocationProfileItemSite site = new OPMCorpLocationProfileItemSite(profileItemXml);
-                        newItem = site;
+                        newItem = new OPMCorpLocationProfileItemSite(profileItemXml);
                         break;
                     case "list":
-                        OPMCorpLocationProfileItemList list = new OPMCorpLocationProfileItemList(profileItemXml);
-                        newItem = list;
+                        newItem = new OPMCorpLocationProfileItemList(profileItemXml);
                         break;
                     case "folder":
-                        OPMCorpLocationProfileItemFolder folder = new OPMCorpLocationProfileItemFolder(profileItemXml);
-                        newItem = folder;
+                        newItem = new OPMCorpLocationProfileItemFolder(profileItemXml);
                         break;
                     case "documentset":
-                        OPMCorpLocationProfileItemDocumentSet docSet = new OPMCorpLocationProfileItemDocumentSet(profileItemXml);
-                        newItem = docSet;
+                        newItem = new OPMCorpLocationProfileItemDocumentSet(profileItemXml);
                         break;
                 }
             }
@@ -334,13 +325,13 @@ namespace Fenleria.VelviZoMail.API.Enterprise
         public XmlDocument GetProfileSchemaAsXml()
         {
             //create a new empty Schema document
-            XmlDocument newCorpProsofileSchemaXml = new XmlDocument();
-            newCorpProsofileSchemaXml.AppendChild(newCorpProsofileSchemaXml.CreateXmlDeclaration("1.0", "UTF-8", null));
+            XmlDocument newCorpProfileSchemaXml = new XmlDocument();
+            newCorpProfileSchemaXml.AppendChild(newCorpProfileSchemaXml.CreateXmlDeclaration("1.0", "UTF-8", null));
 
-            XmlNode corpProfilesXml = newCorpProsofileSchemaXml.CreateElement("corpLocations");
-            newCorpProsofileSchemaXml.AppendChild(corpProfilesXml);
+            XmlNode corpProfilesXml = newCorpProfileSchemaXml.CreateElement("corpLocations");
+            newCorpProfileSchemaXml.AppendChild(corpProfilesXml);
 
-            XmlNode corpProfileXml = newCorpProsofileSchemaXml.CreateElement("corpProfile");
+            XmlNode corpProfileXml = newCorpProfileSchemaXml.CreateElement("corpProfile");
             Utilities.SetXmlNodeAttributeValue(corpProfileXml, "folderName", Name);
             // The "~CorpProfile~" prefix comes before the 36-character GUID.
             // GetProfileItemIdFromXmlIdValue reads back only the last 36 characters, so the prefix
@@ -357,7 +348,7 @@ namespace Fenleria.VelviZoMail.API.Enterprise
                 // Items.
                 item.AddSchemaToXml(corpProfileXml);
             }
-            return newCorpProsofileSchemaXml;
+            return newCorpProfileSchemaXml;
         }
 
         /// <summary>
@@ -374,8 +365,7 @@ namespace Fenleria.VelviZoMail.API.Enterprise
             if (xmlIdValue != null && xmlIdValue.Length >= 36)
             {
                 string extractedGuidValue = xmlIdValue.Substring(xmlIdValue.Length - 36, 36);
-                System.Guid extractedGuid = new System.Guid(extractedGuidValue);
-                return extractedGuid;
+                return new System.Guid(extractedGuidValue);
             }
             throw new System.ArgumentException("xmlIdValue is null or less than 36 characters");
         }
