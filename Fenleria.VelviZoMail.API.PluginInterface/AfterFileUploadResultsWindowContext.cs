@@ -32,7 +32,7 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
         /// Constructor that takes a manifest file path and a set of startup arguments.
         /// </summary>
         /// <param name="manifestFilePath">The file path to the VelviZoMail manifest.xml file.</param>
-        /// <param name="startupArgs">The startup arguments that were passed into the $safeprojectname$ tool.</param>
+        /// <param name="startupArgs">The startup arguments that were passed into the filing tool.</param>
         public AfterFileUploadResultsWindowContext(string manifestFilePath, string[] startupArgs, Panel customPanelBottom, OPMUploadManifestFilePropertyCollection metaData, string destinationLibraryUrl, string destinationFolderUrl, Collection<OPMUploadResult> uploadResults)
         {
             c_manifestFilePath = manifestFilePath;
@@ -46,17 +46,13 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
             c_uploadTrigger = new OPMUploadTrigger(startupArgs, c_manifest.TriggerSourceApplication, c_manifest.TriggerSourceOperation);
             c_uploadResults = uploadResults;
             c_metaDataDictionary = new Dictionary<string, string>();
-            string _key;
-            string _value;
-            foreach (OPMUploadManifestFileProperty _kvp in metaData)
+            foreach (OPMUploadManifestFileProperty _fileProperty in metaData)
             {
                 // Unnamed properties are dropped. A duplicate name makes Dictionary.Add throw
                 // ArgumentException, failing the constructor.
-                if (!string.IsNullOrEmpty(_kvp.Name))
+                if (!string.IsNullOrEmpty(_fileProperty.Name))
                 {
-                    _key = _kvp.Name;
-                    _value = _kvp.Value;
-                    c_metaDataDictionary.Add(_key, _value);
+                    c_metaDataDictionary.Add(_fileProperty.Name, _fileProperty.Value);
                 }
             }
         }
@@ -72,11 +68,11 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
         }
 
         /// <summary>
-        /// Gets an instance of OPMUploadTrigger that allows common trigger checking when customizing logic in the $safeprojectname$ tool.
+        /// Gets an instance of OPMUploadTrigger that allows common trigger checking when customizing logic in the filing tool.
         /// </summary>
         /// <remarks>
         /// This property, as opposed to the start-up argument array, abstracts the parsing of trigger-related arguments from
-        /// the $safeprojectname$ tool.
+        /// the filing tool.
         /// </remarks>
         public OPMUploadTrigger UploadTrigger
         {

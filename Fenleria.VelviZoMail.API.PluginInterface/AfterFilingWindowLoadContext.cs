@@ -28,7 +28,7 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
         /// Constructor that takes a manifest file path and a set of startup arguments.
         /// </summary>
         /// <param name="manifestFilePath">The file path to the VelviZoMail manifest.xml file.</param>
-        /// <param name="startupArgs">The startup arguments that were passed into the $safeprojectname$ tool.</param>
+        /// <param name="startupArgs">The startup arguments that were passed into the filing tool.</param>
         public AfterFilingWindowLoadContext(string manifestFilePath, string[] startupArgs, Panel customPanelBottom)
         {
             c_manifestFilePath = manifestFilePath;
@@ -51,11 +51,11 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
         }
 
         /// <summary>
-        /// An instance of OPMUploadTrigger that allows common trigger checking when customizing logic in the $safeprojectname$ tool.
+        /// An instance of OPMUploadTrigger that allows common trigger checking when customizing logic in the filing tool.
         /// </summary>
         /// <remarks>
         /// This property, as opposed to the start-up argument array, abstracts the parsing of trigger-related arguments from
-        /// the $safeprojectname$ tool.
+        /// the filing tool.
         /// </remarks>
         public OPMUploadTrigger UploadTrigger
         {

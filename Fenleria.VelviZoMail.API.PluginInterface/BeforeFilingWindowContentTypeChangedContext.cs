@@ -43,7 +43,7 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
         /// Constructor that takes a manifest file path and a set of startup arguments.
         /// </summary>
         /// <param name="manifestFilePath">The file path to the VelviZoMail manifest.xml file.</param>
-        /// <param name="startupArgs">The startup arguments that were passed into the $safeprojectname$ tool.</param>
+        /// <param name="startupArgs">The startup arguments that were passed into the filing tool.</param>
         public BeforeFilingWindowContentTypeChangedContext(string manifestFilePath, string[] startupArgs, Panel customPanelBottom, OPMSharePointLocation destinationLocation, string contentTypeName, bool hasLibraryUrlChanged, bool hasFolderUrlChanged)
         {
             c_manifestFilePath = manifestFilePath;
@@ -127,11 +127,11 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
         }
 
         /// <summary>
-        /// Gets an instance of OPMUploadTrigger that allows common trigger checking when customizing logic in the $safeprojectname$ tool.
+        /// Gets an instance of OPMUploadTrigger that allows common trigger checking when customizing logic in the filing tool.
         /// </summary>
         /// <remarks>
         /// This property, as opposed to the start-up argument array, abstracts the parsing of trigger-related arguments from
-        /// the $safeprojectname$ tool.
+        /// the filing tool.
         /// </remarks>
         public OPMUploadTrigger UploadTrigger
         {

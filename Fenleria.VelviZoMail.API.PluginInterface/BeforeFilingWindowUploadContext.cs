@@ -45,17 +45,13 @@ namespace Fenleria.VelviZoMail.API.PluginInterface
             c_manifest = new OPMUploadManifest(manifestFilePath);
             c_uploadTrigger = new OPMUploadTrigger(startupArgs, c_manifest.TriggerSourceApplication, c_manifest.TriggerSourceOperation);
             c_metaDataDictionary = new Dictionary<string, string>();
-            string _key;
-            string _value;
-            foreach (OPMUploadManifestFileProperty _kvp in metaData)
+            foreach (OPMUploadManifestFileProperty _fileProperty in metaData)
             {
                 // Properties with a null or empty name are skipped. A repeated name makes
                 // Dictionary.Add throw ArgumentException, so constructing the context fails.
-                if (!string.IsNullOrEmpty(_kvp.Name))
+                if (!string.IsNullOrEmpty(_fileProperty.Name))
                 {
-                    _key = _kvp.Name;
-                    _value = _kvp.Value;
-                    c_metaDataDictionary.Add(_key, _value);
+                    c_metaDataDictionary.Add(_fileProperty.Name, _fileProperty.Value);
                 }
             }
         }
