@@ -18,6 +18,6 @@ public class RsaSigningCredentialsGenerator : ISigningCredentialsGenerator
         if (this.rsaProvider is null)
             throw new InvalidOperationException("No RSA key has been provided");
 
-        return Task.FromResult(new SigningCredentials(new RsaSecurityKey(this.rsaProvider) as SecurityKey, "RS512"));
+        return Task.FromResult(new SigningCredentials(new RsaSecurityKey(this.rsaProvider), "RS512"));
     }
 }
