@@ -157,7 +157,7 @@ namespace VeldeTor.SmartFilingSearchTermExtractionRuleGenerator
             // after the overwrite prompt.
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                string filePath = dlg.FileName.ToString();
+                string filePath = dlg.FileName;
 
                 // The deletion entry names the same path the new rule is appended under, so the
                 // file both clears and refills that element.
