@@ -34,8 +34,7 @@ public class EntraToken : UserIdToken
     private static string GetAuthority(string? tenant)
     {
         var configTenant = !string.IsNullOrEmpty(tenant) ? tenant : "common";
-        var authority = $"https://login.microsoftonline.com/{configTenant}/v2.0";
-        return authority;
+        return $"https://login.microsoftonline.com/{configTenant}/v2.0";
     }
 
     public override async Task<TokenValidationResult> ValidateAsync(JwtTokenValidationDetails validationDetails, HttpClient httpClient)
